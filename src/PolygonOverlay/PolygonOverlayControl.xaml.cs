@@ -18,9 +18,15 @@ namespace Axis.Controls.PolygonOverlay
         public PolygonOverlayControl()
         {
             InitializeComponent();         
+            includePolygon.AdornerMouseDownEventHandler = AdornerOnMouseDown;
+            excludePolygon.AdornerMouseDownEventHandler = AdornerOnMouseDown;
         }
 
-        public double DimmingOpacity { get; set; }               
+        public double DimmingOpacity
+        {
+            get { return (double)GetValue(DimmingOpacityProperty); }
+            set { SetValue(DimmingOpacityProperty, value); }
+        }
 
         /// <summary>
         /// The owning polygon is found by membership in includePolygon's adorners; any other
@@ -53,6 +59,29 @@ namespace Axis.Controls.PolygonOverlay
         private void OnMouseDown(object sender, MouseButtonEventArgs e)
         {
             this.DeselectedAllAdorners();
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            ((PolygonOverlayControlViewModel)DataContext)?.OnLoaded();
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            ((PolygonOverlayControlViewModel)DataContext)?.OnUnloaded();
+        }
+
+        /// <summary>
+        /// The view model keeps the polygons in window pixels, so it follows the control's size.
+        /// </summary>
+        private void OnSizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            var viewModel = (PolygonOverlayControlViewModel)DataContext;
+            if (viewModel != null)
+            {
+                viewModel.Width = e.NewSize.Width;
+                viewModel.Height = e.NewSize.Height;
+            }
         }
 
         /// <summary>
