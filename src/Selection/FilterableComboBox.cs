@@ -207,16 +207,15 @@ namespace Axis.Controls.Selection
         {
             var combo = (FilterableComboBox) sender;
 
-            // FilterText must not be null because Length is read directly. An emptied box keeps
-            // the current selection.
-            if (combo.FilterText.Length > 0)
+            // A null or emptied box keeps the current selection.
+            if (!String.IsNullOrEmpty(combo.FilterText))
             {
                 //When the user types into the FilterText box,
                 //clear the selection.
                 combo.SelectedItem = null;
             }
 
-            combo.AlwaysShowFilter = combo.FilterText.Length > 0;
+            combo.AlwaysShowFilter = !String.IsNullOrEmpty(combo.FilterText);
                 
             //Set the filter function to control what items are visible in the selection.           
             combo.Items.Filter = item =>
@@ -246,7 +245,7 @@ namespace Axis.Controls.Selection
 
                     // Case-insensitive, culture-invariant substring match anywhere in the text:
                     // "era 1" matches "Camera 12".
-                    var index = CultureInfo.InvariantCulture.CompareInfo.IndexOf(textToFilter, combo.FilterText,
+                    var index = CultureInfo.InvariantCulture.CompareInfo.IndexOf(textToFilter, combo.FilterText ?? String.Empty,
                                                                                  CompareOptions.IgnoreCase);
 
                     return index != -1;

@@ -85,7 +85,7 @@ namespace Axis.Controls.PolygonOverlay.Private {
         protected override Size ArrangeOverride(Size finalSize) {
             // The thumb is centred on the vertex. For example, a 10 by 10 thumb over (50, 30) is
             // arranged at (45, 25).
-            var rect = new Rect(Point.X - thumb.ActualHeight / 2, Point.Y - thumb.ActualWidth / 2, thumb.ActualHeight, thumb.ActualWidth);
+            var rect = new Rect(Point.X - thumb.ActualWidth / 2, Point.Y - thumb.ActualHeight / 2, thumb.ActualWidth, thumb.ActualHeight);
             thumb.Arrange(rect);
             return base.ArrangeOverride(finalSize);
         }

@@ -108,8 +108,8 @@ namespace Axis.Controls.PolygonOverlay.Private {
         /// <param name="e">        Mouse button event information. </param>
         private void OnMouseUp(object sender, MouseButtonEventArgs e) {
             ((Polygon)sender).ReleaseMouseCapture();
-            // InitializeActualPoints appends to this list. Without clearing it, the next drag
-            // would read stale entries from the previous one.
+            // The snapshot is needed only during a drag; InitializeActualPoints refills it at the
+            // next drag start.
             actualPoints.Clear();
             e.Handled = true;
         }
@@ -183,6 +183,7 @@ namespace Axis.Controls.PolygonOverlay.Private {
         #region private methods
         /// <summary>   Allow us to keep track of the actual points on the polygon. This saves us sum computation in case of a mouse event. </summary>
         private void InitializeActualPoints() {
+            actualPoints.Clear();
             foreach (var point in polygonVisualEdge.Points) {
                 actualPoints.Add(new Point(point.X, point.Y));
             }

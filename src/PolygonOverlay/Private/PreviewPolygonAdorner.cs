@@ -78,10 +78,10 @@ namespace Axis.Controls.PolygonOverlay.Private
             var point = Point;
             // The rectangle is centred on Point, sized from the thumb's current actual size.
             var rect = new Rect(
-                point.X - (thumb.ActualHeight / 2),
-                Point.Y - (thumb.ActualWidth / 2),
-                thumb.ActualHeight,
-                thumb.ActualWidth);
+                point.X - (thumb.ActualWidth / 2),
+                Point.Y - (thumb.ActualHeight / 2),
+                thumb.ActualWidth,
+                thumb.ActualHeight);
 
             thumb.Arrange(rect);
 
