@@ -48,7 +48,7 @@ namespace Axis.Controls.PolygonOverlay
             }
             else
             {
-                this.DeselectedAllAdorners();
+                this.DeselectAllAdorners();
 
                 adorner.IsSelected = true;
                 polygonControl.SelectedPointIndex = adorner.PointIndex;
@@ -58,7 +58,7 @@ namespace Axis.Controls.PolygonOverlay
 
         private void OnMouseDown(object sender, MouseButtonEventArgs e)
         {
-            this.DeselectedAllAdorners();
+            this.DeselectAllAdorners();
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
@@ -87,7 +87,7 @@ namespace Axis.Controls.PolygonOverlay
         /// <summary>
         /// DataContext must be a PolygonOverlayControlViewModel, otherwise the cast below throws.
         /// </summary>
-        private void DeselectedAllAdorners()
+        private void DeselectAllAdorners()
         {
             var prevSelectedAdorner = includePolygon.Adorners.Concat(excludePolygon.Adorners)
                 .FirstOrDefault(adorner => adorner.IsSelected);

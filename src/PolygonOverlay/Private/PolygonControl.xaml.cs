@@ -154,10 +154,10 @@ namespace Axis.Controls.PolygonOverlay.Private {
 
                 //    set it on the polygon so that the polygon invalidates the arrange and redraws the polygon
                 actualPoints[i] = new Point(x, y);
-                var x1 = PolygonMath.GetValueWithinRange(x, MaxWidth);
-                var y1 = PolygonMath.GetValueWithinRange(y, MaxHeight);
+                var clampedX = PolygonMath.GetValueWithinRange(x, MaxWidth);
+                var clampedY = PolygonMath.GetValueWithinRange(y, MaxHeight);
                 // Only the displayed point is limited. actualPoints keeps the unlimited value.
-                polygonVisualEdge.Points[i] = new Point(x1, y1);
+                polygonVisualEdge.Points[i] = new Point(clampedX, clampedY);
 
                 // invalidate the adorners as well and force them to update themselves
                 Adorners[i].InvalidateArrange();

@@ -244,8 +244,8 @@ namespace Axis.Controls.PolygonOverlay.Private
             }
             // When this returns true the selection is dropped, so CanRemoveSelectedPoint is false
             // until another point is selected.
-            var removedFinal = SelectedPolygon.RemoveSelectedPoint();
-            if (removedFinal)
+            var removed = SelectedPolygon.RemoveSelectedPoint();
+            if (removed)
             {
                 SelectedPolygon = null;
             }
