@@ -43,10 +43,9 @@ namespace Axis.Controls.PolygonOverlay.Private {
                 for (var i = 1; i < Polygon.Count; i++) {
                     figure.Segments.Add(new LineSegment(Polygon[i], true));
                 }
-                var pathGeometry = new PathGeometry {
+                return new PathGeometry {
                     Figures = {figure},
                 };
-                return pathGeometry;
             }
         }
 

@@ -156,11 +156,10 @@ namespace Axis.Controls.PolygonOverlay.Private
                         null);
                 }
                 
-                var rectangleGeometry = new GeometryGroup
+                return new GeometryGroup
                 {
                     Children = {FullRectangle, polygon}
                 };
-                return rectangleGeometry;
             }
         }
 

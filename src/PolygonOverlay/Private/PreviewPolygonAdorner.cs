@@ -75,10 +75,9 @@ namespace Axis.Controls.PolygonOverlay.Private
 
         protected override Size ArrangeOverride(Size finalSize)
         {
-            var point = Point;
             // The rectangle is centred on Point, sized from the thumb's current actual size.
             var rect = new Rect(
-                point.X - (thumb.ActualWidth / 2),
+                Point.X - (thumb.ActualWidth / 2),
                 Point.Y - (thumb.ActualHeight / 2),
                 thumb.ActualWidth,
                 thumb.ActualHeight);
